@@ -1,0 +1,11 @@
+using System;
+
+namespace YouTube
+{
+    public class DownloadLinkNotFoundException : Exception
+    {
+        public DownloadLinkNotFoundException()
+            : base()
+        { }
+    }
+}
