@@ -194,6 +194,9 @@ namespace YouTube
                 m_abort = false;
                 m_running = true;
 
+                if (m_started != null)
+                    m_started(this, new EventArgs());
+
                 m_client.Headers.Add( "user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
                 m_client.DownloadFileAsync(Info.Link, m_fileName);
             }
