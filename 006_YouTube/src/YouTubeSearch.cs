@@ -48,6 +48,9 @@ namespace YouTube
         {
             string[] temp = Duration.Split(':');
             TimeSpan ts = new TimeSpan(0, int.Parse(temp[0]), int.Parse(temp[1]));
+            // From an hour on the duration is hh:mm:ss
+            if (temp.Length == 3)
+                ts = new TimeSpan(int.Parse(temp[0]), int.Parse(temp[1]), int.Parse(temp[2]));
 
             return ts;
         }
