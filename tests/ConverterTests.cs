@@ -18,7 +18,7 @@ namespace Tests
         [InlineData("flv")]
         public void ConverterWritesTheNamedFileWithFfmpeg(string extension)
         {
-            string clip = StandIn.Download("sunset");
+            string clip = StandIn.Download();
             string output = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             List<string> lines = new List<string>();
             Converter converter = extension == "mp3" || extension == "ogg"

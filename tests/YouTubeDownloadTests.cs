@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using Xunit;
 using YouTube;
@@ -10,21 +9,13 @@ namespace Tests
     [Collection("YouTube")]
     public class YouTubeDownloadTests
     {
-        private static YouTubeDownload createDownload(string file, Uri link = null)
-        {
-            YouTubeSearch found = YouTubeSearch.Search("sunset").Single();
-            YouTubeInfo info = YouTubeInfo.Create(found.Link, found.Title);
-            info.Link = link ?? info.Link;
-            return new YouTubeDownload(file, info);
-        }
-
         [Fact]
         public void DownloadSavesTheClipAndReportsItsProgress()
         {
             string file = Path.GetTempFileName();
             bool started = false, statusChanged = false, completed = false;
             ManualResetEvent done = new ManualResetEvent(false);
-            using (YouTubeDownload download = createDownload(file))
+            using (YouTubeDownload download = StandIn.CreateDownload(file))
             {
                 download.Started += (sender, e) => started = true;
                 download.StatusChanged += (sender, e) => statusChanged = true;
@@ -46,7 +37,7 @@ namespace Tests
         {
             Exception error = new Exception("not canceled");
             ManualResetEvent done = new ManualResetEvent(false);
-            using (YouTubeDownload download = createDownload(Path.GetTempFileName()))
+            using (YouTubeDownload download = StandIn.CreateDownload(Path.GetTempFileName()))
             {
                 download.Canceled += (sender, e) => { error = e; done.Set(); };
                 download.DownloadAsync();
@@ -61,8 +52,9 @@ namespace Tests
         {
             Exception error = null;
             ManualResetEvent done = new ManualResetEvent(false);
-            using (YouTubeDownload download = createDownload(Path.GetTempFileName(), new Uri("http://www.youtube.com/videoplayback?id=unknown")))
+            using (YouTubeDownload download = StandIn.CreateDownload(Path.GetTempFileName()))
             {
+                download.Info.Link = new Uri("http://www.youtube.com/videoplayback?id=unknown");
                 download.Canceled += (sender, e) => { error = e; done.Set(); };
                 download.DownloadAsync();
                 Assert.True(done.WaitOne(60000));

@@ -1,6 +1,5 @@
 extern alias Dynamic;
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -29,13 +28,22 @@ namespace Tests
         }
 
         /// <summary>
-        /// Downloads the clip found by the keyword into a new temporary file.
+        /// A download of the clip "Sunset Beach" into the file, as the library joins search, info
+        /// and download.
         /// </summary>
-        public static string Download(string keyWord)
+        public static YouTubeDownload CreateDownload(string file)
         {
-            YouTubeSearch found = YouTubeSearch.Search(keyWord).Single();
+            YouTubeSearch found = YouTubeSearch.Search("sunset").Single();
+            return new YouTubeDownload(file, YouTubeInfo.Create(found.Link, found.Title));
+        }
+
+        /// <summary>
+        /// Downloads the clip "Sunset Beach" into a new temporary file.
+        /// </summary>
+        public static string Download()
+        {
             string file = Path.GetTempFileName();
-            using (YouTubeDownload download = new YouTubeDownload(file, YouTubeInfo.Create(found.Link, found.Title)))
+            using (YouTubeDownload download = CreateDownload(file))
             {
                 ManualResetEvent done = new ManualResetEvent(false);
                 download.Completed += (sender, e) => done.Set();
