@@ -15,7 +15,7 @@ ln -sf "$(command -v ffmpeg)" "$bin/ffmpeg.exe"
 python3 stubs/youtube_server.py "$clips" 001_YouTube/bin/Debug/net48/YouTube.Dynamic.dll 0 > "$work/server.log" 2>&1 &
 server=$!
 trap 'kill $server; rm -rf "$work"' EXIT
-while ! grep -q Serving "$work/server.log"; do sleep 0.2; done
+while ! grep -q Serving "$work/server.log"; do kill -0 $server; sleep 0.2; done
 port=$(sed -n 's/^Serving on 127.0.0.1:\([0-9]*\)$/\1/p' "$work/server.log")
 http_proxy=http://127.0.0.1:$port XDG_DATA_HOME="$work/data" TMPDIR="$work" MONO_IOMAP=all TEST_CLIPS="$clips" \
   xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \

@@ -66,12 +66,15 @@ class Handler(BaseHTTPRequestHandler):
                 yield video_id(name), os.path.splitext(name)[0], path
 
     def video(self, query):
-        ids = parse_qs(query).get("v", []) + parse_qs(query).get("id", [])
+        """(id, title, path) of the video named by the query's v (watch page) or id (file)."""
+        params = parse_qs(query)
+        ids = params.get("v", []) + params.get("id", [])
         return next((v for v in self.videos() if v[0] in ids), None)
 
     def do_GET(self):
         url = urlsplit(self.path)
         base = "http://%s" % (url.netloc or self.headers.get("Host", ""))
+        video = self.video(url.query)
         if url.path == UPDATE_DIR + "youtubedll.xml":
             major, minor = assembly_version(self.dll).split(".")[:2]
             link = base + UPDATE_DIR + "YouTube.Dynamic.dll"
@@ -81,11 +84,10 @@ class Handler(BaseHTTPRequestHandler):
             self.send_file("application/octet-stream", self.dll)
         elif url.path == "/feeds/base/videos":
             self.send("application/atom+xml", self.feed(parse_qs(url.query).get("q", [""])[0]))
-        elif url.path == "/watch" and self.video(url.query):
-            self.send("text/html; charset=utf-8", self.watch_page(base, *self.video(url.query)))
-        elif url.path == "/videoplayback" and self.video(url.query):
-            path = self.video(url.query)[2]
-            self.send_file(mimetypes.guess_type(path)[0] or "application/octet-stream", path)
+        elif url.path == "/watch" and video:
+            self.send("text/html; charset=utf-8", self.watch_page(base, *video))
+        elif url.path == "/videoplayback" and video:
+            self.send_file(mimetypes.guess_type(video[2])[0] or "application/octet-stream", video[2])
         else:
             self.send_error(404)
 
