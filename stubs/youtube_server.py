@@ -28,8 +28,9 @@ def assembly_version(path):
     four bytes from the start of the String block, then the UTF-16 value)."""
     data = open(path, "rb").read()
     key = "Assembly Version\0".encode("utf-16-le")
-    start = data.index(key) - 6
-    pos = data.index(key) + len(key)
+    at = data.index(key)
+    start = at - 6
+    pos = at + len(key)
     pos += (start - pos) % 4
     end = pos
     while data[end:end + 2] != b"\0\0":
