@@ -52,5 +52,24 @@ namespace Tests
             }
             File.Delete(output + ".mp3");
         }
+
+        [Fact]
+        public void ConvertAsyncThatCannotStartFfmpegRaisesCanceled()
+        {
+            string ffmpeg = Path.Combine(Path.GetDirectoryName(typeof(Converter).Assembly.Location), "ffmpeg.exe");
+            ManualResetEvent canceled = new ManualResetEvent(false);
+            File.Move(ffmpeg, ffmpeg + ".moved");
+            try
+            {
+                Mp3Converter converter = new Mp3Converter(StandIn.Clip("Sunset Beach"), Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()), Mp3Converter.Mp3Quality.Low, Mp3Converter.Format.MP3);
+                converter.Canceled += (sender, e) => canceled.Set();
+                converter.ConvertAsync();
+                Assert.True(canceled.WaitOne(30000));
+            }
+            finally
+            {
+                File.Move(ffmpeg + ".moved", ffmpeg);
+            }
+        }
     }
 }

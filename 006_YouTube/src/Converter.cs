@@ -67,7 +67,8 @@ namespace YouTube
         }
 
         /// <summary>
-        /// Is raised if the conversion was canceled. See Cancel-method
+        /// Is raised if the conversion was canceled (see Cancel-method),
+        /// or if ConvertAsync could not convert, e.g. because ffmpeg.exe is missing
         /// </summary>
         public event EventHandler Canceled
         {
@@ -114,7 +115,7 @@ namespace YouTube
                 {
                     this.ConvertNow();
                 }
-                catch (ThreadAbortException)
+                catch (Exception)
                 {
                     if (m_canceled != null)
                         m_canceled(this, new EventArgs());
