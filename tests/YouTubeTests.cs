@@ -124,6 +124,7 @@ namespace Tests
                 + "url=http%3A%2F%2Fv.example%2Fc%3Fquality%3Dmedium\\u0026fallback_host=f\"};</script>";
 
             Assert.Equal("http://v.example/b?quality=hd720", Html.GetYouTubeDownloadUrl(page));
+            Assert.Equal("http://v.example/a?quality=small", Html.GetYouTubeDownloadUrl(page.Replace("hd720", "small").Replace("medium", "small")));
         }
 
         [Fact]

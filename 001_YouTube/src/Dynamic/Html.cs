@@ -182,7 +182,7 @@ namespace YouTube.Dynamic
             string[] listUrl = strListUrl.Split(',');
 
 
-            int maxLink = 0;
+            int maxLink = -1;
             string highQualityUrl = string.Empty;
             foreach (string strUrllow in listUrl)
             {
