@@ -228,12 +228,17 @@ namespace YouTube
 
                 m_processId.ErrorDataReceived += m_processId_ErrorDataReceived;
 
-                if (s_count == 1)
-                    m_processId.PriorityClass = ProcessPriorityClass.Normal;
-                else if (s_count < 10)
-                    m_processId.PriorityClass = ProcessPriorityClass.BelowNormal;
-                else
-                    m_processId.PriorityClass = ProcessPriorityClass.Idle;
+                // The priority can't be set when the process has exited already
+                try
+                {
+                    if (s_count == 1)
+                        m_processId.PriorityClass = ProcessPriorityClass.Normal;
+                    else if (s_count < 10)
+                        m_processId.PriorityClass = ProcessPriorityClass.BelowNormal;
+                    else
+                        m_processId.PriorityClass = ProcessPriorityClass.Idle;
+                }
+                catch (InvalidOperationException) { }
             }
 
             // Waiting
@@ -243,11 +248,13 @@ namespace YouTube
                 m_processId.WaitForExit();
             }
             catch (Exception) { }
-
-            // One conversion is finished now
-            lock (s_lock)
+            finally
             {
-                s_count--;
+                // One conversion is finished now, also when Cancel aborts the thread
+                lock (s_lock)
+                {
+                    s_count--;
+                }
             }
             if (m_completed != null)
                 m_completed(this, new EventArgs());
