@@ -112,8 +112,9 @@ namespace FileUpdater
             return response;
         }
 
-        public void SwitchOldToNew()
+        public bool SwitchOldToNew()
         {
+            bool response = false;
             try
             {
                 if (File.Exists(m_fileName))
@@ -124,10 +125,12 @@ namespace FileUpdater
                 {
                     File.Move(m_fileName + "_tmp", m_fileName);
                 }
-
+                response = true;
             }
             catch
             { }
+
+            return response;
         }
         #endregion
 

@@ -118,9 +118,7 @@ namespace YouTube
             if ( updater.IsNewVersionAvailable && updater.Download() )
             {
                 lock (s_lock)
-                    updater.SwitchOldToNew();
-
-                result = true;
+                    result = updater.SwitchOldToNew();
             }
 
             return result;
