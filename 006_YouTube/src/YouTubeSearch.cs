@@ -62,7 +62,7 @@ namespace YouTube
         /// <returns>List of YouTubedSearch items</returns>
         public static List<YouTubeSearch> Search(string keyWord, bool proxy = false)
         {
-            string url = string.Format( SEARCH, keyWord );
+            string url = string.Format( SEARCH, Uri.EscapeDataString(keyWord) );
 
             return search(YouTubeInfo.GetHtml(new Uri(url)));
         }
