@@ -142,7 +142,8 @@ namespace YouTube
         // This one saves the progress of the download
         void m_client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            uint status = (uint)(((float)e.BytesReceived / (float)e.TotalBytesToReceive * 100.0f));
+            // Without a content length the total is -1 (or 0), and the status stays 0
+            uint status = e.TotalBytesToReceive > 0 ? (uint)(((float)e.BytesReceived / (float)e.TotalBytesToReceive * 100.0f)) : 0;
 
             if (this.Status != status)
             {
