@@ -23,7 +23,7 @@ namespace YouTube
         // Fields of properties
         private string m_inFileName, m_outFileName;
         // The ffmpeg process
-        private Process m_processId;
+        private Process m_process;
         // Async thread if ConvertAsync is called, else null
         private Thread m_asyncThread;
 
@@ -83,8 +83,6 @@ namespace YouTube
         /// <param name="outFileName"></param>
         public Converter(string inFileName, string outFileName)
         {
-            char[] invalidNameChars = Path.GetInvalidFileNameChars();
-
             m_inFileName = inFileName;
             m_outFileName = outFileName;
         }
@@ -109,7 +107,7 @@ namespace YouTube
         /// </summary>
         public void ConvertAsync()
         {
-            m_asyncThread = new Thread((ThreadStart)delegate()
+            m_asyncThread = new Thread(delegate()
             {
                 try
                 {
@@ -142,8 +140,8 @@ namespace YouTube
 
             try
             {
-                m_processId.Kill();
-                m_processId.Close();
+                m_process.Kill();
+                m_process.Close();
             }
             catch { }
         }
@@ -180,10 +178,6 @@ namespace YouTube
             // We lock the section, where the converter starts
             lock (s_lock)
             {
-                string path = Environment.CurrentDirectory.ToString();
-                if (!path.EndsWith("\\"))
-                    path = path.Insert(path.Length, "\\");
-
                 string fullpath = string.Format("{0}ffmpeg.exe", getAppPath());
 
                 string argument = string.Format(" -i \"{0}\" {1} \"{2}\"", m_inFileName, args, m_outFileName);
@@ -215,28 +209,28 @@ namespace YouTube
                 if (m_started != null)
                     m_started(this, new EventArgs());
 
-                m_processId = new Process();
-                m_processId.StartInfo.FileName = fullpath;
-                m_processId.StartInfo.Arguments = argument;
-                m_processId.StartInfo.UseShellExecute = false;
-                m_processId.StartInfo.RedirectStandardOutput = true;
-                m_processId.StartInfo.RedirectStandardError = true;
-                m_processId.StartInfo.CreateNoWindow = true;
-                m_processId.Start();
+                m_process = new Process();
+                m_process.StartInfo.FileName = fullpath;
+                m_process.StartInfo.Arguments = argument;
+                m_process.StartInfo.UseShellExecute = false;
+                m_process.StartInfo.RedirectStandardOutput = true;
+                m_process.StartInfo.RedirectStandardError = true;
+                m_process.StartInfo.CreateNoWindow = true;
+                m_process.Start();
 
                 s_count++;
 
-                m_processId.ErrorDataReceived += m_processId_ErrorDataReceived;
+                m_process.ErrorDataReceived += m_process_ErrorDataReceived;
 
                 // The priority can't be set when the process has exited already
                 try
                 {
                     if (s_count == 1)
-                        m_processId.PriorityClass = ProcessPriorityClass.Normal;
+                        m_process.PriorityClass = ProcessPriorityClass.Normal;
                     else if (s_count < 10)
-                        m_processId.PriorityClass = ProcessPriorityClass.BelowNormal;
+                        m_process.PriorityClass = ProcessPriorityClass.BelowNormal;
                     else
-                        m_processId.PriorityClass = ProcessPriorityClass.Idle;
+                        m_process.PriorityClass = ProcessPriorityClass.Idle;
                 }
                 catch (InvalidOperationException) { }
             }
@@ -244,8 +238,8 @@ namespace YouTube
             // Waiting
             try
             {
-                m_processId.BeginErrorReadLine();
-                m_processId.WaitForExit();
+                m_process.BeginErrorReadLine();
+                m_process.WaitForExit();
             }
             catch (Exception) { }
             finally
@@ -261,7 +255,7 @@ namespace YouTube
         }
 
         // Wird aufgerufen, wenn ffmpeg Meldungen ausgibt
-        private void m_processId_ErrorDataReceived(object sender, DataReceivedEventArgs e)
+        private void m_process_ErrorDataReceived(object sender, DataReceivedEventArgs e)
         {
             if (Output != null)
                 Output(this, e.Data);
@@ -287,8 +281,8 @@ namespace YouTube
         {
             this.Cancel();
 
-            if (m_processId != null)
-                m_processId.Dispose();
+            if (m_process != null)
+                m_process.Dispose();
         }
 
         // Used for the Converter.Output-events
