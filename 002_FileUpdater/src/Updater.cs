@@ -56,15 +56,13 @@ namespace FileUpdater
                     doc = XDocument.Load(reader);
                 }
 
-                XElement versionNode = doc.Element("Version");
-
                 result.Major = int.Parse(doc.Element("Version").Element("Major").Value);
                 result.Minor = int.Parse(doc.Element("Version").Element("Minor").Value);
                 result.Link = new Uri(doc.Element("Version").Element("Link").Value);
 
                         
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
 
