@@ -25,9 +25,7 @@ namespace YouTube
                 }
             }
 
-            Exception ex = new Exception("method/class not found");
-            
-            throw ex;
+            throw new Exception("method/class not found");
         }
     }
 }
