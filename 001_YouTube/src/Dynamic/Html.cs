@@ -40,7 +40,7 @@ namespace YouTube.Dynamic
         /// ビデオの再生時間用正規表現
         /// </summary>
         private static Regex s_regexDuration = new Regex("[0-9][0-9]:[0-9][0-9]");
-        private static Regex s_regexDuration2 = new Regex("[0-9][0-9]:[0-9][0-9]:[0-9][0-9]");
+        private static Regex s_regexDurationWithHours = new Regex("[0-9][0-9]:[0-9][0-9]:[0-9][0-9]");
 
         public static string Replace(string html){
             return  s_regexHtml.Replace(html,"");
@@ -72,7 +72,7 @@ namespace YouTube.Dynamic
             string str = "00:00";
             // The hh:mm:ss pattern is tried first because mm:ss would also match inside it, for
             // example "01:02" inside "01:02:03".
-            MatchCollection mc = s_regexDuration2.Matches(content);
+            MatchCollection mc = s_regexDurationWithHours.Matches(content);
             if(mc.Count == 0)
                 mc = s_regexDuration.Matches(content);
 
@@ -247,11 +247,11 @@ namespace YouTube.Dynamic
                     // last entry is used.
                     if (arData[i].Contains("ratebypass"))
                     {
-                        url = arData[i].ToString();
+                        url = arData[i];
                     }
                 }
                 if (url == string.Empty)
-                    url = arData[arData.Length-1].ToString();
+                    url = arData[arData.Length-1];
 
             }
           
