@@ -46,11 +46,11 @@ namespace YouTube
         /// <returns></returns>
         public TimeSpan GetTimeSpanDuration()
         {
-            string[] temp = Duration.Split(':');
-            TimeSpan ts = new TimeSpan(0, int.Parse(temp[0]), int.Parse(temp[1]));
+            string[] parts = Duration.Split(':');
+            TimeSpan ts = new TimeSpan(0, int.Parse(parts[0]), int.Parse(parts[1]));
             // From an hour on the duration is hh:mm:ss
-            if (temp.Length == 3)
-                ts = new TimeSpan(int.Parse(temp[0]), int.Parse(temp[1]), int.Parse(temp[2]));
+            if (parts.Length == 3)
+                ts = new TimeSpan(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]));
 
             return ts;
         }
@@ -71,20 +71,20 @@ namespace YouTube
         static List<YouTubeSearch> search(string xmltext)
         {
             XDocument doc = XDocument.Parse(xmltext);
-            System.Xml.Linq.XNamespace id = "http://www.w3.org/2005/Atom";
+            XNamespace atom = "http://www.w3.org/2005/Atom";
             List<YouTubeSearch> result = new List<YouTubeSearch>();
 
-            foreach (XElement item in from i in doc.Descendants(id + "entry") select i)
+            foreach (XElement item in from i in doc.Descendants(atom + "entry") select i)
             {
-                string title = item.Element(id + "title").Value;
-                string content = item.Element(id + "content").Value;
+                string title = item.Element(atom + "title").Value;
+                string content = item.Element(atom + "content").Value;
 
-                string url = item.Descendants(id + "link").First().Attribute("href").Value;
-                string url2 = url.Replace("watch?", "").Replace('=', '/');
-                url2 = url2.Substring(0, url2.IndexOf("&"));
+                string url = item.Descendants(atom + "link").First().Attribute("href").Value;
+                string enclosureUrl = url.Replace("watch?", "").Replace('=', '/');
+                enclosureUrl = enclosureUrl.Substring(0, enclosureUrl.IndexOf("&"));
 
-                YouTubeSearch yt = new YouTubeSearch() { Title = title, Link = new Uri(url), EnclosureUrl = new Uri(url2)};
-                yt.paseContent(content);
+                YouTubeSearch yt = new YouTubeSearch() { Title = title, Link = new Uri(url), EnclosureUrl = new Uri(enclosureUrl)};
+                yt.parseContent(content);
 
                 result.Add(yt);
             }
@@ -93,7 +93,7 @@ namespace YouTube
         }
 
         // For internal use only
-        void paseContent(string content)
+        void parseContent(string content)
         {
             Duration = Html.GetDurationFromContent(content);
             Thumnail = new Uri(Html.GetThumnailFromContent(content));
