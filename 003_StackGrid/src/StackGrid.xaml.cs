@@ -39,7 +39,7 @@ namespace StackGrid
 
             // Float division then rounding up gives enough rows for a partial last row, e.g. 7
             // children in 3 columns is 2.33, so 3 rows.
-            float totalRows = (float)m_grid.Children.Count / (float)m_columnCount;
+            float totalRows = (float)m_grid.Children.Count / m_columnCount;
 
             int rows = (int)totalRows;
             if(rows < totalRows)

@@ -143,7 +143,7 @@ namespace YouTube
         void m_client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             // Without a content length the total is -1 (or 0), and the status stays 0
-            uint status = e.TotalBytesToReceive > 0 ? (uint)(((float)e.BytesReceived / (float)e.TotalBytesToReceive * 100.0f)) : 0;
+            uint status = e.TotalBytesToReceive > 0 ? (uint)((float)e.BytesReceived / e.TotalBytesToReceive * 100.0f) : 0;
 
             if (this.Status != status)
             {
