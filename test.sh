@@ -12,7 +12,7 @@ ffmpeg -v error -f lavfi -i testsrc=size=160x120:rate=25 -f lavfi -i sine=freque
 ffmpeg -v error -f lavfi -i color=size=16x16:rate=1 -f lavfi -i anullsrc=r=8000:cl=mono -t 3723 -c:v mpeg4 -c:a flac "$clips/Long Night Drive.mkv"
 bin=tests/bin/Debug/net48
 ln -sf "$(command -v ffmpeg)" "$bin/ffmpeg.exe"
-python3 stubs/youtube_server.py "$clips" 001_YouTube/bin/Debug/net48/YouTube.Dynamic.dll 0 > "$work/server.log" 2>&1 &
+python3 stubs/youtube_server.py "$clips" YouTube.Dynamic/bin/Debug/net48/YouTube.Dynamic.dll 0 > "$work/server.log" 2>&1 &
 server=$!
 trap 'kill $server; rm -rf "$work"' EXIT
 while ! grep -q Serving "$work/server.log"; do kill -0 $server; sleep 0.2; done

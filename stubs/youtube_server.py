@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
-"""Stand-in for the two servers that 006_YouTube reaches at addresses fixed in its code: the
-update server of YouTube.Dynamic.dll (Html.CheckForUpdates) and YouTube (search feed, watch
+"""Stand-in for the two servers that the YouTube library reaches at addresses fixed in its code:
+the update server of YouTube.Dynamic.dll (Html.CheckForUpdates) and YouTube (search feed, watch
 pages, video files). It is reached as an HTTP proxy (http_proxy=http://127.0.0.1:PORT), so every
 request arrives with its absolute URL, and it answers by the URL's path whatever the host.
 
