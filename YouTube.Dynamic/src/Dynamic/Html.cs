@@ -192,8 +192,9 @@ namespace YouTube.Dynamic
                     // Root.Value before the percent-escapes are decoded.
                     string strUrAdjusted = Uri.UnescapeDataString((XDocument.Parse("<root>" + strUrllow.Substring(4, strUrllow.Length - 4) + "</root>").Root.Value));
                     strUrAdjusted = strUrAdjusted.Replace("\\u0026", "&");
-                    if (strUrAdjusted.IndexOf("&fallback_host") != -1)
-                        strUrAdjusted = strUrAdjusted.Substring(0, strUrAdjusted.IndexOf("&fallback_host"));
+                    int fallbackHost = strUrAdjusted.IndexOf("&fallback_host");
+                    if (fallbackHost != -1)
+                        strUrAdjusted = strUrAdjusted.Substring(0, fallbackHost);
 
                     // A URL's position in qualityLink acts as its rank. A URL replaces the current
                     // choice only when its rank is strictly higher, so on a tie the earlier URL is
